@@ -1,11 +1,14 @@
 using Fentania.Common.Connections.Connectors;
+using Fentania.Supervisor.CustomerApi.Connector.Exceptions;
 using Fentania.Supervisor.CustomerApi.Connector.Interfaces;
 
+using Grpc.Core;
 using Grpc.Net.Client;
 
 using Microsoft.Extensions.Logging;
 
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 
 
@@ -56,6 +59,24 @@ namespace Fentania.Supervisor.CustomerApi.Connector
                     Password                = password,
                     RemoteAddress           = new(supervisorApiUrl),
                 });
+
+        public override void Connect(GrpcConnectionOptions grpcConnectionOptions, CancellationToken token = default)
+        {
+            if (!grpcConnectionOptions.AuthenticationEndpoint.StartsWith($"{Uri.UriSchemeHttps}://", StringComparison.OrdinalIgnoreCase))
+                throw new SupervisorProtocolException(grpcConnectionOptions.AuthenticationEndpoint);
+
+            if (grpcConnectionOptions.RemoteAddress.Scheme != Uri.UriSchemeHttps)
+                throw new SupervisorProtocolException(grpcConnectionOptions.RemoteAddress.ToString());
+
+            try
+            {
+                base.Connect(grpcConnectionOptions, token);
+            }
+            catch (RpcException exception) when (exception.StatusCode == StatusCode.Unavailable)
+            {
+                throw new SupervisorUnavailableException(exception);
+            }
+        }
 
         protected override void InitializeClients(GrpcChannel channel)
         {
